@@ -195,8 +195,8 @@ namespace MonitorCatalogoProdutosECommerce.Application
         }
 
         /// <summary>
-        /// Loops until SyncMonitor reports a stop; when the schedule says not to run, it spins
-        /// again with no wait.
+        /// Loops until SyncMonitor reports a stop; when the schedule says not to run, it waits an
+        /// interval before checking again.
         /// </summary>
         private void DoWork(IdentificadorThread identificador, string xmlName, PlataformaIntegradorECommerce integrador)
         {
@@ -243,12 +243,12 @@ namespace MonitorCatalogoProdutosECommerce.Application
                                 _logger.Error($"Thread [{identificador}] - Error: {ex.InnerException.Message} - {DateTime.Now}");
                         }
                     }
-
-                    // Only reached after a run attempt, so the wait between runs happens only
-                    // after the task was due.
-                    if (SyncMonitor(identificador, xmlName))
-                        break;
                 }
+
+                // Reached whether or not the task was due, so a thread waits between checks and
+                // sees a stop request.
+                if (SyncMonitor(identificador, xmlName))
+                    break;
             }
         }
 

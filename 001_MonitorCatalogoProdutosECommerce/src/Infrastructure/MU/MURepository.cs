@@ -1,12 +1,9 @@
 using MonitorCatalogoProdutosECommerce.Helpers;
 using MonitorCatalogoProdutosECommerce.Infrastructure.MU.DTO;
-using MonitorCatalogoProdutosECommerce.Infrastructure.MU.Domain.Aggregate.TokenAccess;
 using System;
 using System.Collections.Generic;
 using System.Net.Http.Headers;
 using System.Configuration;
-using MonitorCatalogoProdutosECommerce.Infrastructure.LogRequisicaoApi;
-using MonitorCatalogoProdutosECommerce.Infrastructure.MU.Domain.Aggregate.Base;
 
 namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU
 {

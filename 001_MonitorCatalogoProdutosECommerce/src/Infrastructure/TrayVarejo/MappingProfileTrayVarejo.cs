@@ -55,9 +55,10 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
                 .ForMember(destino => destino.Tamanho, map => { map.MapFrom(origem => origem.LarguraParaFreteCm > 0 ? origem.LarguraParaFreteCm : 1); });
 
             // Variations use the same defaults as products, but read PesoKilos, Altura,
-            // Comprimento and Largura rather than the ...ParaFrete fields.
+            // Comprimento and Largura rather than the ...ParaFrete fields. The variant is
+            // registered under its parent's catalogue id.
             CreateMap<VariacaoProdutoECommerceDto, TrayVarejoVariacaoProdutoCadastrarCatalogoDto>()
-                .ForMember(destino => destino.IdProduto, map => { map.MapFrom(origem => origem.Codigo); })
+                .ForMember(destino => destino.IdProduto, map => { map.MapFrom(origem => origem.CodigoCatalogoProdutoCapa); })
                 .ForMember(destino => destino.Peso, map => { map.MapFrom(origem => (origem.PesoKilos > 0 ? origem.PesoKilos : 1) * 1000); })
                 .ForMember(destino => destino.Altura, map => { map.MapFrom(origem => origem.Altura > 0 ? origem.Altura : 1); })
                 .ForMember(destino => destino.Comprimento, map => { map.MapFrom(origem => origem.Comprimento > 0 ? origem.Comprimento : 1); })

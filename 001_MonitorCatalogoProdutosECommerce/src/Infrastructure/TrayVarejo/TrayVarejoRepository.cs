@@ -334,14 +334,14 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
                 Produto = _mapper.Map<ProdutoECommerceDto, TrayVarejoProdutoCadastrarCatalogoDto>(produto)
             };
 
+            prodCapa.Produto.Descricao = !string.IsNullOrEmpty(prodCapa.Produto.Descricao) ? prodCapa.Produto.Descricao : string.Empty;
+
             // The "Unidade de venda =" marker keeps the sales unit from being appended twice when
             // the description already has it, e.g. on a resend.
             if(!string.IsNullOrWhiteSpace(unidadeMedida1) && !prodCapa.Produto.Descricao.Contains("Unidade de venda ="))
             {
                 prodCapa.Produto.Descricao += $"<br><br>Unidade de venda = {unidadeMedida1}";
             }
-
-            prodCapa.Produto.Descricao = !string.IsNullOrEmpty(prodCapa.Produto.Descricao) ? prodCapa.Produto.Descricao : string.Empty;
             // Brand and categories are written as text into the description. Categories A and B
             // give "<br><br>Categoria(s) = A;B;", with a trailing ';' after each name. The header
             // is added only when the list has at least one item.

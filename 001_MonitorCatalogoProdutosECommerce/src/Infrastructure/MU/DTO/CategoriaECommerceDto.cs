@@ -1,0 +1,12 @@
+namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU.DTO
+{
+    /// <summary>
+    /// A category of the API Enterprise; CodigoCatalogo is its id in the platform's catalogue.
+    /// </summary>
+    public class CategoriaECommerceDto
+    {
+        public int Id { get; set; }
+        public string Nome { get; set; }
+        public int? CodigoCatalogo { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU.DTO
+{
+    /// <summary>
+    /// Filters of the API Enterprise's brand list.
+    /// </summary>
+    public class FiltrosMarcaECommerceDto
+    {
+        public int PlataformaECommerceOid { get; set; }
+        public int? Id { get; set; }
+        public int? Codigo { get; set; }
+        public int? CodigoCatalogo { get; set; }
+        public string Nome { get; set; }
+    }
+}
