@@ -1,6 +1,8 @@
 using MonitorCatalogoProdutosECommerce.Infrastructure.MU;
 using MonitorCatalogoProdutosECommerce.Infrastructure.MU.DTO;
 using System;
+using System.Configuration;
+using System.IO;
 using Xunit;
 
 namespace MonitorCatalogoProdutosECommerce.Tests.Infrastructure.MU
@@ -67,9 +69,8 @@ namespace MonitorCatalogoProdutosECommerce.Tests.Infrastructure.MU
         {
             var imagem = new ImagemAtualizacaoDto();
             imagem.UrlImagemCatalogo = "teste";
-            // Downloads an image from the web and sends it as Base64, so this test fails when
-            // there is no internet access.
-            imagem.Imagem = Convert.ToBase64String(_muRepository.ObterImagemDoSiteEmByteArray("https://www.tudoconstrucao.com/wp-content/uploads/2015/05/Or%C3%A7amento-de-Materiais-de-Constru%C3%A7%C3%A3o-Online.jpg").Data);
+            // Downloads an image from the catalogue replacement and sends it as Base64.
+            imagem.Imagem = Convert.ToBase64String(_muRepository.ObterImagemDoSiteEmByteArray(ConfigurationManager.AppSettings["CatalogoTrayVarejoUrlApi"] + "imagens/produto.png").Data);
 
             var response = _muRepository.CadastrarImagemProdutoECommerce(11, imagem);
             Assert.True(response.Data != null);
@@ -96,7 +97,7 @@ namespace MonitorCatalogoProdutosECommerce.Tests.Infrastructure.MU
         {
             // Writes the downloaded file into a local folder, which has to exist and be writable
             // on the test machine.
-            var response = _muRepository.SalvarImagemDoSite("http://pt.seaicons.com/wp-content/uploads/2016/09/Status-security-medium-icon.png","c:\\temp");
+            var response = _muRepository.SalvarImagemDoSite(ConfigurationManager.AppSettings["CatalogoTrayVarejoUrlApi"] + "imagens/produto.png", Path.GetTempPath());
 
             Assert.True(response != null);
         }
