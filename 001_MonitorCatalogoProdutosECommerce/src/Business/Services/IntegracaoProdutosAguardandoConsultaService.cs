@@ -119,7 +119,7 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
                                         // on a later run instead of becoming a non-conformity.
                                         if (responseAtualizarProdutoCatalogo.Error.UserMessage.Equals("Produto ainda não ativado."))
                                         {
-                                            LogInfo($"Produto CODPRO [{produtoCatalogo.Codigo}] | Código Catálogo [{produtoCatalogo.CodigoProdutoCatalogo}] ainda encontra-se INATIVO.");
+                                            LogInfo($"Produto CODPRO [{produtoCatalogo.CodigoProdutoErp}] | Código Catálogo [{produtoCatalogo.CodigoProdutoCatalogo}] ainda encontra-se INATIVO.");
                                             continue;
                                         }
 

@@ -166,7 +166,7 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
             if (response.HasError)
                 LogError($"{item}: erro ao atualizar na API Enterprise: {response.Error.UserMessage}.");
             else
-                LogInfo($"{item} atualizado na API Enterprise: status {status}, código catálogo {codigoCatalogo}.");
+                LogInfo($"{item} atualizado na API Enterprise: status {status}{(codigoCatalogo.HasValue ? $", código catálogo {codigoCatalogo}" : "")}.");
         }
 
         /// <summary>
