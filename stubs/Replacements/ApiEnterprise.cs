@@ -20,13 +20,10 @@ namespace Replacements
             ["oidStatusCatalogo"] = "OidStatusCatalogo"
         };
 
-        private static readonly Dictionary<string, string> FiltrosVariacao = new()
+        private static readonly Dictionary<string, string> FiltrosVariacao = new(FiltrosProduto)
         {
             ["codigoProdutoErp"] = "CodigoProduto",
-            ["codigoProdutoIntegrador"] = "Referencia",
-            ["oidPlataforma"] = "PlataformaECommerceOid",
-            ["idProdutoIntegrador"] = "Codigo",
-            ["oidStatusCatalogo"] = "OidStatusCatalogo"
+            ["oidPlataforma"] = "PlataformaECommerceOid"
         };
 
         private static readonly Dictionary<string, string> FiltrosMarca = new()

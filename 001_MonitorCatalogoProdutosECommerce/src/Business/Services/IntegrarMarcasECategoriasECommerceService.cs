@@ -8,7 +8,6 @@ using Serilog.Core;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.Linq;
 
 namespace MonitorCatalogoProdutosECommerce.Business.Services
 {
@@ -80,12 +79,19 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
 
         /// <summary>
         /// For each item with no catalogue id, looks its name up in the catalogue: exactly one match
-        /// gets its id written back; none or several, or a failed call, is only logged.
+        /// gets its id written back; none or several, or a failed call, is only logged, and so is an
+        /// item already linked.
         /// </summary>
         private void Vincular<T>(string tipo, List<T> itens, Func<T, int?> codigoCatalogo, Func<T, string> nome, Func<string, ResponseMuDto<List<T>>> buscarNoCatalogo, Func<T, int?, ResponseMuDto<T>> atualizar)
         {
-            foreach (var item in itens.Where(x => codigoCatalogo(x) == null))
+            foreach (var item in itens)
             {
+                if (codigoCatalogo(item) != null)
+                {
+                    LogInfo($"{tipo} [{nome(item)}] já vinculada ao código de catálogo {codigoCatalogo(item)}.");
+                    continue;
+                }
+
                 var encontrados = buscarNoCatalogo(nome(item));
 
                 if (encontrados.HasError)

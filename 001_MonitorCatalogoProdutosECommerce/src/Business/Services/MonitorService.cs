@@ -48,8 +48,11 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
                 {
                     var variacao = _integradorRepository.ObterVariacaoProduto(produtoCatalogo.CodigoProdutoCatalogo);
 
-                    if (variacao.HasError || !variacao.Data.Ativado)
-                        return variacao.HasError ? ParaResposta(variacao) : ProdutoNaoAtivado();
+                    if (variacao.HasError)
+                        return ParaResposta(variacao);
+
+                    if (!variacao.Data.Ativado)
+                        return ProdutoNaoAtivado();
 
                     var responseImagens = CadastrarImagens(variacao.Data.UrlImagem, imagem => _muRepository.CadastrarImagemVariacaoProdutoECommerce(produtoCatalogo.Id, produtoCatalogo.IdProduto, imagem));
 
@@ -66,8 +69,11 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
 
                 var produto = _integradorRepository.ObterProduto(produtoCatalogo.CodigoProdutoCatalogo);
 
-                if (produto.HasError || !produto.Data.Ativado)
-                    return produto.HasError ? ParaResposta(produto) : ProdutoNaoAtivado();
+                if (produto.HasError)
+                    return ParaResposta(produto);
+
+                if (!produto.Data.Ativado)
+                    return ProdutoNaoAtivado();
 
                 var responseImagensProduto = CadastrarImagens(produto.Data.UrlImagem, imagem => _muRepository.CadastrarImagemProdutoECommerce(produtoCatalogo.Id, imagem));
 
