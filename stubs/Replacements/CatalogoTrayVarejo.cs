@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using static Replacements.Registros;
 
 namespace Replacements
@@ -9,7 +8,7 @@ namespace Replacements
     /// Replacement of the Tray Varejo catalogue API: the endpoints TrayVarejoRepository calls, with
     /// the catalogue's JSON names, and the image files its products point to. A token comes from POST
     /// auth with the consumer key, secret and code of App.config, and every other call must send it
-    /// as access_token. "//" in a path counts as "/". Errors answer {"message", "causes", "code"}.
+    /// as access_token. A path with "//" is not found. Errors answer {"message", "causes", "code"}.
     /// </summary>
     public static class CatalogoTrayVarejo
     {
@@ -26,7 +25,7 @@ namespace Replacements
 
             app.Use(async (contexto, proximo) =>
             {
-                var caminho = Regex.Replace(contexto.Request.Path.Value, "/{2,}", "/");
+                var caminho = contexto.Request.Path.Value;
                 contexto.Request.Path = caminho.Length > 1 ? caminho.TrimEnd('/') : caminho;
 
                 if (contexto.Request.Path != "/auth" && !contexto.Request.Path.StartsWithSegments("/imagens") && !tokens.ContainsKey(contexto.Request.Query["access_token"].ToString()))

@@ -22,7 +22,7 @@ namespace MonitorCatalogoProdutosECommerce.Application
         private readonly string _dataVersao = "26/11/2021 17:00:00";
         /// <summary>
         /// Each task kind has its own lock, stop flag and run flag; every platform's thread for
-        /// that kind shares them, so one Pulse wakes only one waiting thread.
+        /// that kind shares them, so a stop wakes them all with PulseAll.
         /// </summary>
         private static readonly object SyncAguardandoConsultaCatalogo = new object();
         private static volatile bool _stoppingAguardandoConsultaCatalogo = false;
@@ -173,24 +173,23 @@ namespace MonitorCatalogoProdutosECommerce.Application
 
         public void ShutDown()
         {
-            // Each Pulse wakes at most one waiting thread; the others see the stop flag only when
-            // their wait times out.
+            // PulseAll wakes every platform's waiting thread of the kind, so each sees the stop flag.
             lock (SyncAguardandoConsultaCatalogo)
             {
                 _stoppingAguardandoConsultaCatalogo = true;
-                Monitor.Pulse(SyncAguardandoConsultaCatalogo);
+                Monitor.PulseAll(SyncAguardandoConsultaCatalogo);
             }
 
             lock (SyncAguardandoCadastramentoCatalago)
             {
                 _stoppingAguardandoCadastramentoCatalago = true;
-                Monitor.Pulse(SyncAguardandoCadastramentoCatalago);
+                Monitor.PulseAll(SyncAguardandoCadastramentoCatalago);
             }
 
             lock (SyncIntegracaoMarcasCategorias)
             {
                 _stoppingIntegracaoMarcasCategorias = true;
-                Monitor.Pulse(SyncIntegracaoMarcasCategorias);
+                Monitor.PulseAll(SyncIntegracaoMarcasCategorias);
             }
         }
 
@@ -254,23 +253,32 @@ namespace MonitorCatalogoProdutosECommerce.Application
 
         /// <summary>
         /// Each call gives the shared service the repository for this platform before running it;
-        /// threads for different platforms use the same service instance.
+        /// threads for different platforms use the same service instance, so they take turns on it.
         /// </summary>
         private void ServiceExecutor(IdentificadorThread identificador, PlataformaIntegradorECommerce integrador)
         {
             switch (identificador)
             {
                 case IdentificadorThread.IntegrarProdutosAguardandoConsultaCatalogo:
-                    _produtosAguardandoConsultaService.SetIntegradorRepository(_dictionaryRepositoryService.ObterRepositorioIntegrador(integrador));
-                    _produtosAguardandoConsultaService.IntegrarProdutosAguardandoConsulta();
+                    lock (_produtosAguardandoConsultaService)
+                    {
+                        _produtosAguardandoConsultaService.SetIntegradorRepository(_dictionaryRepositoryService.ObterRepositorioIntegrador(integrador));
+                        _produtosAguardandoConsultaService.IntegrarProdutosAguardandoConsulta();
+                    }
                     break;
                 case IdentificadorThread.IntegrarProdutosAguardandoCadastramentoCatalago:
-                    _produtosAguardandoCadastroService.SetIntegradorRepository(_dictionaryRepositoryService.ObterRepositorioIntegrador(integrador));
-                    _produtosAguardandoCadastroService.IntegrarProdutosAguardandoCadastro();
+                    lock (_produtosAguardandoCadastroService)
+                    {
+                        _produtosAguardandoCadastroService.SetIntegradorRepository(_dictionaryRepositoryService.ObterRepositorioIntegrador(integrador));
+                        _produtosAguardandoCadastroService.IntegrarProdutosAguardandoCadastro();
+                    }
                     break;
                 case IdentificadorThread.IntegrarMarcasCategorias:
-                    _integrarMarcasECategoriasECommerceService.SetIntegradorRepository(_dictionaryRepositoryService.ObterRepositorioIntegrador(integrador));
-                    _integrarMarcasECategoriasECommerceService.Executar();
+                    lock (_integrarMarcasECategoriasECommerceService)
+                    {
+                        _integrarMarcasECategoriasECommerceService.SetIntegradorRepository(_dictionaryRepositoryService.ObterRepositorioIntegrador(integrador));
+                        _integrarMarcasECategoriasECommerceService.Executar();
+                    }
                     break;
                 default:
                     break;

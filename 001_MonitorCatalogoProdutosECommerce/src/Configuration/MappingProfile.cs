@@ -18,8 +18,8 @@ namespace MonitorCatalogoProdutosECommerce.Configuration
             })
             .ForMember(destino => destino.Detalhamento, map =>
             {
-                // Inner message and stack trace are joined with no separator.
-                map.MapFrom(origem => origem.InnerException.Message + "" + origem.StackTrace);
+                // Inner message (empty when there is none) and stack trace are joined with no separator.
+                map.MapFrom(origem => (origem.InnerException != null ? origem.InnerException.Message : "") + "" + origem.StackTrace);
             })
             .ForMember(destino => destino.Origem, map =>
             {

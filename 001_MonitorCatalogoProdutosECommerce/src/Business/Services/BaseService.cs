@@ -11,7 +11,7 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
 {
     /// <summary>
     /// Shared base for the catalogue services. A logger must be set through SetLogger before any
-    /// LogInfo or LogError call, or those calls throw on the null field.
+    /// LogInfo call, or it throws on the null field; LogError then writes to the console only.
     /// </summary>
     public abstract class BaseService
     {
@@ -25,8 +25,12 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
             _muRepository = muRepository;
         }
 
+        /// <summary>
+        /// The logger set before, with its open log file, is disposed.
+        /// </summary>
         protected void SetLogger(Logger logger)
         {
+            _logger?.Dispose();
             _logger = logger;
         }
 
@@ -38,7 +42,7 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
 
         protected void LogError(string mensagem)
         {
-            _logger.Error(mensagem);
+            _logger?.Error(mensagem);
             Console.WriteLine(mensagem);
         }
 

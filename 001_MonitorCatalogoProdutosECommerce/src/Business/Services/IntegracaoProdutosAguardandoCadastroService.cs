@@ -61,7 +61,7 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
             try
             {
                 // The logger is configured inside the try block, so a failure here is caught.
-                // LogError then runs with no logger and throws out of the catch.
+                // On a first run LogError then has no logger and writes to the console only.
                 SetLogConfiguration();
 
                 LogInfo("Buscando produtos com status 'Aguardando Cadastro Catalogo'.");

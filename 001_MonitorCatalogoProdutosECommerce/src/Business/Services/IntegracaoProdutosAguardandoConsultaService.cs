@@ -144,7 +144,7 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
                                 // The remaining case is zero matches of the item's own kind but at
                                 // least one of the other kind. The EAN belongs to the wrong kind
                                 // of item.
-                                var mensagemEanErradoErro = $"[EAN Incopatível] - [{produtoCatalogo.Ean} já existe para produto {(produtoCatalogo.VariacaoDeProduto ? "com" : "sem")} variação no site]";
+                                var mensagemEanErradoErro = $"[EAN Incopatível] - [{produtoCatalogo.Ean} já existe para produto {(produtoCatalogo.VariacaoDeProduto ? "sem" : "com")} variação no site]";
 
                                 LogInfo(mensagemEanErradoErro);
 

@@ -66,8 +66,8 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU
             ResponseMuDto<R> response = null;
 
             // The call is made at most twice. A 401 or 403 on the first try renews the token and
-            // sends the same body again. The header is rebuilt on each pass so the second try
-            // carries the renewed token.
+            // sends the same body again; a 401 or 403 on the second try is returned as an error.
+            // The header is rebuilt on each pass so the second try carries the renewed token.
             for (int tentativa = 1; tentativa <= 2; tentativa++)
             {
                 var authenticationHeader = new AuthenticationHeaderValue(_muRepositoryBase.GetToken().Token);
@@ -86,12 +86,9 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU
                     response.Data = comunicacaoHttp.Deserialize<R>(resposta.TextoResposta);
                     break;
                 }
-                else if (resposta.CodigoStatus == (int)System.Net.HttpStatusCode.Unauthorized || resposta.CodigoStatus == (int)System.Net.HttpStatusCode.Forbidden)
+                else if ((resposta.CodigoStatus == (int)System.Net.HttpStatusCode.Unauthorized || resposta.CodigoStatus == (int)System.Net.HttpStatusCode.Forbidden) && tentativa < 2)
                 {
                     ObterTokenApi();
-                    // If the second try also returns 401 or 403, the loop ends without setting
-                    // HasError. The caller then gets a response with null Data and the last raw
-                    // Json.
                     continue;
                 }
                 else
@@ -102,6 +99,7 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU
                         Code = resposta.CodigoStatus.ToString(),
                         UserMessage = resposta.Erro
                     };
+                    break;
                 }
             }
 
@@ -113,11 +111,11 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU
             ResponseMuDto<R> response = null;
 
             // The call is made at most three times. Only 401/403 (after a token renewal) and 408
-            // lead to another try; any other failure stops at once with HasError set.
+            // lead to another try; any other failure, or one of those on the last try, stops with
+            // HasError set.
             for (int tentativa = 1; tentativa <= 3; tentativa++)
             {
-                // The header object is the one passed in by the caller and is reused on every try,
-                // so a token renewed inside this loop is not picked up by it.
+                // The header passed in by the caller is used until a 401 or 403 renews the token.
                 var resposta = comunicacaoHttp.Get(requestUri, "application/json", authenticationHeader);
 
                 response = new ResponseMuDto<R>();
@@ -130,15 +128,15 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU
                     response.Data = comunicacaoHttp.Deserialize<R>(resposta.TextoResposta);
                     break;
                 }
-                else if (resposta.CodigoStatus == (int)System.Net.HttpStatusCode.Unauthorized || resposta.CodigoStatus == (int)System.Net.HttpStatusCode.Forbidden)
+                else if ((resposta.CodigoStatus == (int)System.Net.HttpStatusCode.Unauthorized || resposta.CodigoStatus == (int)System.Net.HttpStatusCode.Forbidden) && tentativa < 3)
                 {
                     ObterTokenApi();
+                    authenticationHeader = new AuthenticationHeaderValue(_muRepositoryBase.GetToken().Token);
                     continue;
                 }
-                else if (resposta.CodigoStatus == (int)System.Net.HttpStatusCode.RequestTimeout)
+                else if (resposta.CodigoStatus == (int)System.Net.HttpStatusCode.RequestTimeout && tentativa < 3)
                 {
-                    // A timeout is retried without renewing the token. If all three tries time
-                    // out, the result has null Data and HasError stays false.
+                    // A timeout is retried without renewing the token.
                     continue;
                 }
                 else
@@ -426,8 +424,8 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU
             filtrosMU = filtros.Id.HasValue ? string.Format("{0}&id={1}", filtrosMU, filtros.Id) : filtrosMU;
             filtrosMU = filtros.Codigo.HasValue ? string.Format("{0}&codigo={1}", filtrosMU, filtros.Codigo) : filtrosMU;
             filtrosMU = filtros.CodigoCatalogo.HasValue ? string.Format("{0}&codigoCatalogo={1}", filtrosMU, filtros.CodigoCatalogo) : filtrosMU;
-            // The name is appended without URL encoding and only when it is not blank.
-            filtrosMU = !string.IsNullOrWhiteSpace(filtros.Nome) ? filtrosMU + "&nome=" + filtros.Nome : filtrosMU;
+            // The name is appended URL-encoded and only when it is not blank.
+            filtrosMU = !string.IsNullOrWhiteSpace(filtros.Nome) ? filtrosMU + "&nome=" + Uri.EscapeDataString(filtros.Nome) : filtrosMU;
 
             return Get<MarcaECommerceListaDto>(
                 new Uri(url + filtrosMU),
@@ -445,7 +443,7 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU
             filtrosMU = filtros.Codigo.HasValue ? string.Format("{0}&codigo={1}", filtrosMU, filtros.Codigo) : filtrosMU;
             filtrosMU = filtros.CodigoCatalogo.HasValue ? string.Format("{0}&codigoCatalogo={1}", filtrosMU, filtros.CodigoCatalogo) : filtrosMU;
             filtrosMU = filtros.CategoriaECommercePaiId.HasValue ? string.Format("{0}&idCategoriaPai={1}", filtrosMU, filtros.CategoriaECommercePaiId) : filtrosMU;
-            filtrosMU = !string.IsNullOrWhiteSpace(filtros.Nome) ? filtrosMU + "&nome=" + filtros.Nome : filtrosMU;
+            filtrosMU = !string.IsNullOrWhiteSpace(filtros.Nome) ? filtrosMU + "&nome=" + Uri.EscapeDataString(filtros.Nome) : filtrosMU;
 
             return Get<CategoriaECommerceListaDto>(
                 new Uri(url + filtrosMU),

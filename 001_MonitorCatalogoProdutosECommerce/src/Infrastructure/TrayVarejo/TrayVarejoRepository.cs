@@ -182,7 +182,7 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
 
         protected ResponseMuDto<TrayVarejoGetListaProdutosDto> _ObterListaProdutos(string filtro, int numeroPagina = 1)
         {
-            var urlTotal = $"{_urlBaseCatalogo}/products?";
+            var urlTotal = $"{_urlBaseCatalogo}{(_urlBaseCatalogo.EndsWith("/") ? "" : "/")}products?";
             if (!string.IsNullOrEmpty(filtro))
             {
                 urlTotal = $"{urlTotal}{filtro}&";
@@ -199,7 +199,7 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
 
         protected ResponseMuDto<TrayVarejoGetListaVariacoesDto> _ObterListaVariacoes(string filtro, int numeroPagina = 1)
         {
-            var urlTotal = $"{_urlBaseCatalogo}/products/variants?";
+            var urlTotal = $"{_urlBaseCatalogo}{(_urlBaseCatalogo.EndsWith("/") ? "" : "/")}products/variants?";
             if (!string.IsNullOrEmpty(filtro))
             {
                 urlTotal = $"{urlTotal}{filtro}&";
@@ -253,7 +253,7 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
             List<RetornoListaVariacoesIntegradorDto> ConverterParaRetorno(List<TrayVarejoVariacoesListaDto> listaInput)
             {
                 List<RetornoListaVariacoesIntegradorDto> listaOutput = new List<RetornoListaVariacoesIntegradorDto>();
-                listaInput.ForEach(produto =>
+                listaInput?.ForEach(produto =>
                 {
                     listaOutput.Add(_mapper.Map<TrayVarejoVariacaoDto, RetornoListaVariacoesIntegradorDto>(produto.Variacao));
                 });
@@ -407,9 +407,8 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
             ResponseMuDto<R> retorno = null;
 
             // Up to 3 attempts. 401/403 renews the token and 408 retries with the same one; both
-            // go round again. Success or any other status ends the loop at once. If all three
-            // attempts hit 401/403/408, the last retorno is returned with HasError false and Data
-            // null, so callers must check Data as well.
+            // go round again. Success or any other status ends the loop at once, and so does a
+            // 401/403/408 on the third attempt, which is returned as an error.
             var tentativa = 1;
             var maxTentativa = 3;
 
@@ -428,31 +427,32 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
                     retorno.Data = comunicacaoHttp.Deserialize<R>(resposta.TextoResposta);
                     break;
                 }
-                else if (resposta.CodigoStatus == (int)HttpStatusCode.Unauthorized || resposta.CodigoStatus == (int)HttpStatusCode.Forbidden)
+                else if ((resposta.CodigoStatus == (int)HttpStatusCode.Unauthorized || resposta.CodigoStatus == (int)HttpStatusCode.Forbidden) && tentativa < maxTentativa)
                 {
                     ObterTokenApi();
                     // The query suffix is rebuilt after renewal, otherwise the retry would resend
                     // the rejected token.
                     paramToken = (possuiParamentros ? "&" : "?") + $"access_token={GetToken().Token}";
                 }
-                else if (resposta.CodigoStatus == (int)HttpStatusCode.RequestTimeout)
+                else if (resposta.CodigoStatus == (int)HttpStatusCode.RequestTimeout && tentativa < maxTentativa)
                 {
                 }
                 else
                 {
                     // Any other failure is read as the platform's error body. The message is built
-                    // as "Erro: <erro> | Motivos: <m1>; <m2>;", with Motivos skipped when null.
+                    // as "Erro: <erro> | Motivos: <m1>; <m2>;", with Motivos skipped when null; an
+                    // empty body gives the HTTP status code and reason instead.
                     var erroTray = comunicacaoHttp.Deserialize<TrayVarejoErrorDto>(resposta.TextoResposta);
 
                     retorno.HasError = true;
                     retorno.Error = new Error
                     {
-                        Code = erroTray.Codigo.ToString(),
+                        Code = (erroTray?.Codigo ?? resposta.CodigoStatus).ToString(),
                         ErroComunicaoComIntegrador = true,
-                        UserMessage = $"Erro: {erroTray.Erro} | Motivos:"
+                        UserMessage = $"Erro: {erroTray?.Erro ?? resposta.Erro} | Motivos:"
                     };
 
-                    erroTray.Motivos?.ForEach(x =>
+                    erroTray?.Motivos?.ForEach(x =>
                     {
                         retorno.Error.UserMessage += $" {x};";
                     });
@@ -483,12 +483,12 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
                 retorno.HasError = true;
                 retorno.Error = new Error
                 {
-                    Code = erroTray.Codigo.ToString(),
+                    Code = (erroTray?.Codigo ?? resposta.CodigoStatus).ToString(),
                     ErroComunicaoComIntegrador = true,
-                    UserMessage = $"Erro: {erroTray.Erro} | Motivos:"
+                    UserMessage = $"Erro: {erroTray?.Erro ?? resposta.Erro} | Motivos:"
                 };
 
-                erroTray.Motivos?.ForEach(x =>
+                erroTray?.Motivos?.ForEach(x =>
                 {
                     retorno.Error.UserMessage += $" {x};";
                 });
@@ -513,7 +513,7 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
                 urlTotal = $"{urlTotal}/";
             }
 
-            urlTotal = $"{urlTotal}/products/brands/?brand={nome}";
+            urlTotal = $"{urlTotal}products/brands/?brand={Uri.EscapeDataString(nome)}";
 
             return this.Get<TrayVarejoMarcasGetListaDto>(urlTotal, null, true);
         }
@@ -526,7 +526,7 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
                 urlTotal = $"{urlTotal}/";
             }
 
-            urlTotal = $"{urlTotal}/categories/?name={nome}";
+            urlTotal = $"{urlTotal}categories/?name={Uri.EscapeDataString(nome)}";
 
             return this.Get<TrayVarejoCategoriasGetListaDto>(urlTotal, null, true);
         }

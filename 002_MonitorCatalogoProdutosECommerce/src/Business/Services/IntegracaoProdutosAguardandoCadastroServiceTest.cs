@@ -3,6 +3,9 @@ using MonitorCatalogoProdutosECommerce.Business.Interfaces;
 using MonitorCatalogoProdutosECommerce.Configuration;
 using MonitorCatalogoProdutosECommerce.Enums;
 using MonitorCatalogoProdutosECommerce.Infrastructure.MU;
+using System;
+using System.Configuration;
+using System.IO;
 using Xunit;
 
 namespace MonitorCatalogoProdutosECommerce.Tests.Business.Services
@@ -44,6 +47,11 @@ namespace MonitorCatalogoProdutosECommerce.Tests.Business.Services
             Assert.Equal(40141, muRepository.ObterProdutoECommerce(302).Data.OidStatusCatalogo);
             Assert.Equal(40141, muRepository.ObterProdutoECommerce(303).Data.OidStatusCatalogo);
             Assert.Equal(40141, muRepository.ObterProdutoECommerce(304).Data.OidStatusCatalogo);
+
+            // The next run disposes this run's logger, so one handle stays open on the day's log.
+            servico.IntegrarProdutosAguardandoCadastro();
+            var log = Path.GetFullPath($"{ConfigurationManager.AppSettings["logProdutosAguardandoCadastroCatalago"]}/TrayVarejo/{DateTime.Now.ToString("dd/MM/yyyy").Replace("/", "_")}.txt");
+            Assert.Single(new DirectoryInfo("/proc/self/fd").GetFileSystemInfos(), arquivo => arquivo.LinkTarget == log);
         }
     }
 }

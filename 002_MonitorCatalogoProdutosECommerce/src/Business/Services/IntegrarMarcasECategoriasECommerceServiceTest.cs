@@ -29,6 +29,8 @@ namespace MonitorCatalogoProdutosECommerce.Tests.Business.Services
             var marcas = muRepository.ObterMarcasECommerce(new FiltrosMarcaECommerceDto { PlataformaECommerceOid = 39338 }).Data.Marcas;
             Assert.Equal(701, marcas.Single(marca => marca.Nome == "ABBOTT").CodigoCatalogo);
             Assert.Null(marcas.Single(marca => marca.Nome == "XURUPITA").CodigoCatalogo);
+            // A name with "&" is looked up whole, not as "P" (which ABPFLEX also holds).
+            Assert.Equal(704, marcas.Single(marca => marca.Nome == "P&G").CodigoCatalogo);
 
             var categorias = muRepository.ObterCategoriasECommerce(new FiltrosCategoriaECommerceDto { PlataformaECommerceOid = 39338 }).Data.Categorias;
             Assert.Equal(801, categorias.Single(categoria => categoria.Nome == "Higiene").CodigoCatalogo);

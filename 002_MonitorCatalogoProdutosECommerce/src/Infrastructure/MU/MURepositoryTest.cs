@@ -40,6 +40,24 @@ namespace MonitorCatalogoProdutosECommerce.Tests.Infrastructure.MU
         }
 
         [Fact]
+        public void ObterProdutoECommerceComTokenVencido()
+        {
+            // A rejected token is renewed, and the retry must carry the new one.
+            var muRepositoryBase = new MURepositoryBase();
+            muRepositoryBase.GetToken().Token = "vencido";
+
+            var response = new MURepository(muRepositoryBase).ObterProdutoECommerce(2);
+            Assert.Equal("05653", response.Data.CodigoProdutoErp);
+        }
+
+        [Fact]
+        public void ObterMarcasECommercePorNomeComEComercial()
+        {
+            var response = _muRepository.ObterMarcasECommerce(new FiltrosMarcaECommerceDto { PlataformaECommerceOid = 39338, Nome = "P&G" });
+            Assert.Equal(3, Assert.Single(response.Data.Marcas).Id);
+        }
+
+        [Fact]
         public void ObterListaProdutoECommerce()
         {
             var filtro = new FiltrosProdutoMuDto
