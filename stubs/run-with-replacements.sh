@@ -8,7 +8,7 @@ cd "$(dirname "$0")/.."
 
 log=${REPLACEMENTS_LOG:-stubs/replacements.log}
 dotnet build stubs/Replacements/Replacements.csproj -nologo -v quiet -o stubs/Replacements/bin/out >"$log" 2>&1 || { cat "$log"; exit 1; }
-dotnet stubs/Replacements/bin/out/Replacements.dll 001_MonitorCatalogoProdutosECommerce/src/App.config >"$log" 2>&1 &
+dotnet stubs/Replacements/bin/out/Replacements.dll MonitorCatalogoProdutosECommerce/App.config >"$log" 2>&1 &
 replacements=$!
 trap 'kill $replacements 2>/dev/null; wait $replacements 2>/dev/null' EXIT
 
