@@ -21,20 +21,20 @@ namespace MonitorCatalogoProdutosECommerce
             var serviceProvider = services.BuildServiceProvider();
             var usePrompt = false;
             var unhandledException = false;
-            var reading = false;
-            var debug = false;
-            var threadFase = false;
+            var rodarAguardandoConsultaCatalogo = false;
+            var rodarAguardandoCadastramentoCatalago = false;
+            var rodarIntegrarMarcasECategoriasECommerce = false;
             try
             {
-                int applicationRunning = 0; // 0 -> modo Serviço; diferente de 0 -> modo Console
+                int modoExecucao = 0; // 0 -> modo Serviço; diferente de 0 -> modo Console
 
-                var main = new Main(reading, debug, threadFase, serviceProvider.GetRequiredService<IIntegracaoProdutosAguardandoConsultaService>(), serviceProvider.GetRequiredService<IIntegracaoProdutosAguardandoCadastroService>(), serviceProvider.GetRequiredService<IIntegrarMarcasECategoriasECommerceService>(), serviceProvider.GetRequiredService<IDictionaryIntegrationService>(), serviceProvider.GetRequiredService<ILogger>());
+                var main = new Main(rodarAguardandoConsultaCatalogo, rodarAguardandoCadastramentoCatalago, rodarIntegrarMarcasECategoriasECommerce, serviceProvider.GetRequiredService<IIntegracaoProdutosAguardandoConsultaService>(), serviceProvider.GetRequiredService<IIntegracaoProdutosAguardandoCadastroService>(), serviceProvider.GetRequiredService<IIntegrarMarcasECategoriasECommerceService>(), serviceProvider.GetRequiredService<IDictionaryIntegrationService>(), serviceProvider.GetRequiredService<ILogger>());
 
                 unhandledException = true;
 
-                // applicationRunning is always 0 here, so the service branch always runs and the
+                // modoExecucao is always 0 here, so the service branch always runs and the
                 // console branch is reached only by changing that constant.
-                if (applicationRunning != 0)
+                if (modoExecucao != 0)
                     main.StartUp();
                 else
                 {
@@ -53,7 +53,7 @@ namespace MonitorCatalogoProdutosECommerce
             catch (Exception ex)
             {
                 // Only failures raised while building Main reach the log and the -1 exit code;
-                // once the flag is set at line 37, errors from the service or console run are
+                // once the flag is set, errors from the service or console run are
                 // rethrown to the runtime instead.
                 if (unhandledException) throw;
                 Log.Error(ex, "Serviço parado com erro." + ex.Message);

@@ -43,7 +43,7 @@ namespace MonitorCatalogoProdutosECommerce.Application
         private readonly IIntegracaoProdutosAguardandoConsultaService _produtosAguardandoConsultaService;
         private readonly IIntegracaoProdutosAguardandoCadastroService _produtosAguardandoCadastroService;
         private readonly IIntegrarMarcasECategoriasECommerceService _integrarMarcasECategoriasECommerceService;
-        private readonly IDictionaryIntegrationService _dictionaryRepositoryService;
+        private readonly IDictionaryIntegrationService _dictionaryIntegrationService;
         private readonly ILogger _logger;
         /// <summary>
         /// Static and filled in the constructor; StartUp iterates it, so an empty list starts no
@@ -51,18 +51,18 @@ namespace MonitorCatalogoProdutosECommerce.Application
         /// </summary>
         private static IList<PlataformaIntegradorECommerce> listaIntegradores;
 
-        public Main(bool rodarAguardandoConsultaCatalogo, bool rodarAguardandoCadastramentoCatalago, bool rodarIntegrarMarcasECategoriasECommerce, IIntegracaoProdutosAguardandoConsultaService produtosAguardandoConsultaService, IIntegracaoProdutosAguardandoCadastroService produtosAguardandoCadastroService, IIntegrarMarcasECategoriasECommerceService integrarMarcasECategoriasECommerceService, IDictionaryIntegrationService dictionaryRepositoryService, ILogger logger)
+        public Main(bool rodarAguardandoConsultaCatalogo, bool rodarAguardandoCadastramentoCatalago, bool rodarIntegrarMarcasECategoriasECommerce, IIntegracaoProdutosAguardandoConsultaService produtosAguardandoConsultaService, IIntegracaoProdutosAguardandoCadastroService produtosAguardandoCadastroService, IIntegrarMarcasECategoriasECommerceService integrarMarcasECategoriasECommerceService, IDictionaryIntegrationService dictionaryIntegrationService, ILogger logger)
         {
             InitializeComponent();
             _produtosAguardandoConsultaService = produtosAguardandoConsultaService;
             _produtosAguardandoCadastroService = produtosAguardandoCadastroService;
             _integrarMarcasECategoriasECommerceService = integrarMarcasECategoriasECommerceService;
-            _dictionaryRepositoryService = dictionaryRepositoryService;
+            _dictionaryIntegrationService = dictionaryIntegrationService;
             _logger = logger;
 
             // Loaded before StartUp so XmlMonitor.Check can see every platform that will get a
             // schedule entry.
-            listaIntegradores = _dictionaryRepositoryService.ObterListaIntegradoresMonitor();
+            listaIntegradores = _dictionaryIntegrationService.ObterListaIntegradoresMonitor();
 
             // Flags are only ever set to true here, never cleared, so a false argument leaves an
             // earlier true in place.
@@ -262,21 +262,21 @@ namespace MonitorCatalogoProdutosECommerce.Application
                 case IdentificadorThread.IntegrarProdutosAguardandoConsultaCatalogo:
                     lock (_produtosAguardandoConsultaService)
                     {
-                        _produtosAguardandoConsultaService.SetIntegradorRepository(_dictionaryRepositoryService.ObterRepositorioIntegrador(integrador));
+                        _produtosAguardandoConsultaService.SetIntegradorRepository(_dictionaryIntegrationService.ObterRepositorioIntegrador(integrador));
                         _produtosAguardandoConsultaService.IntegrarProdutosAguardandoConsulta();
                     }
                     break;
                 case IdentificadorThread.IntegrarProdutosAguardandoCadastramentoCatalago:
                     lock (_produtosAguardandoCadastroService)
                     {
-                        _produtosAguardandoCadastroService.SetIntegradorRepository(_dictionaryRepositoryService.ObterRepositorioIntegrador(integrador));
+                        _produtosAguardandoCadastroService.SetIntegradorRepository(_dictionaryIntegrationService.ObterRepositorioIntegrador(integrador));
                         _produtosAguardandoCadastroService.IntegrarProdutosAguardandoCadastro();
                     }
                     break;
                 case IdentificadorThread.IntegrarMarcasCategorias:
                     lock (_integrarMarcasECategoriasECommerceService)
                     {
-                        _integrarMarcasECategoriasECommerceService.SetIntegradorRepository(_dictionaryRepositoryService.ObterRepositorioIntegrador(integrador));
+                        _integrarMarcasECategoriasECommerceService.SetIntegradorRepository(_dictionaryIntegrationService.ObterRepositorioIntegrador(integrador));
                         _integrarMarcasECategoriasECommerceService.Executar();
                     }
                     break;
@@ -299,13 +299,13 @@ namespace MonitorCatalogoProdutosECommerce.Application
 
                         // Schedule interval for this key in milliseconds; for example 60000 gives
                         // a one-minute wait.
-                        int rule = XmlMonitor.GetMilliseconds(xmlName);
+                        int milissegundos = XmlMonitor.GetMilliseconds(xmlName);
 
-                        // Roughly equal to rule milliseconds; the two Now readings may differ
+                        // Roughly milissegundos long; the two Now readings may differ
                         // slightly.
-                        TimeSpan ts = DateTime.Now.AddMilliseconds(rule) - DateTime.Now;
+                        TimeSpan ts = DateTime.Now.AddMilliseconds(milissegundos) - DateTime.Now;
 
-                        _logger.Information($"Thread [{identificador}] - Próxima execução em: {DateTime.Now.AddMilliseconds(rule)}");
+                        _logger.Information($"Thread [{identificador}] - Próxima execução em: {DateTime.Now.AddMilliseconds(milissegundos)}");
 
                         // Releases the lock while waiting, so ShutDown can take it, set the flag
                         // and pulse.
@@ -320,11 +320,11 @@ namespace MonitorCatalogoProdutosECommerce.Application
                     {
                         if (_stoppingAguardandoCadastramentoCatalago) return true;
 
-                        int rule = XmlMonitor.GetMilliseconds(xmlName);
+                        int milissegundos = XmlMonitor.GetMilliseconds(xmlName);
 
-                        TimeSpan ts = DateTime.Now.AddMilliseconds(rule) - DateTime.Now;
+                        TimeSpan ts = DateTime.Now.AddMilliseconds(milissegundos) - DateTime.Now;
 
-                        _logger.Information($"Thread [{identificador}] - Próxima execução em: {DateTime.Now.AddMilliseconds(rule)}");
+                        _logger.Information($"Thread [{identificador}] - Próxima execução em: {DateTime.Now.AddMilliseconds(milissegundos)}");
 
                         Monitor.Wait(SyncAguardandoCadastramentoCatalago, ts);
 
@@ -338,11 +338,11 @@ namespace MonitorCatalogoProdutosECommerce.Application
                     {
                         if (_stoppingIntegracaoMarcasCategorias) return true;
 
-                        int rule = XmlMonitor.GetMilliseconds(xmlName);
+                        int milissegundos = XmlMonitor.GetMilliseconds(xmlName);
 
-                        TimeSpan ts = DateTime.Now.AddMilliseconds(rule) - DateTime.Now;
+                        TimeSpan ts = DateTime.Now.AddMilliseconds(milissegundos) - DateTime.Now;
 
-                        _logger.Information($"Thread [{identificador}] - Próxima execução em: {DateTime.Now.AddMilliseconds(rule)}");
+                        _logger.Information($"Thread [{identificador}] - Próxima execução em: {DateTime.Now.AddMilliseconds(milissegundos)}");
 
                         Monitor.Wait(SyncIntegracaoMarcasCategorias, ts);
 
