@@ -66,7 +66,7 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
 
                 LogInfo("Buscando produtos com status 'Aguardando Cadastro Catalogo'.");
 
-                var produtosAguardandoCadastro = ObterProdutosCatalogo(39338, StatusProdutoCatalagoECommerce.AguardandoCadastramentoCatalago);
+                var produtosAguardandoCadastro = ObterProdutosCatalogo((int)PlataformaIntegradorECommerce.TrayVarejo, StatusProdutoCatalagoECommerce.AguardandoCadastramentoCatalago);
 
                 LogInfo($"Busca concluída. Foram encontrados {produtosAguardandoCadastro?.Count} produtos com status 'Aguardando Cadastro Catalogo'.");
 

@@ -61,7 +61,7 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
 
                 LogInfo("Buscando produtos com status 'Aguardando Consulta Catalogo'.");
 
-                var produtosAguardandoConsulta = ObterProdutosCatalogo(39338, StatusProdutoCatalagoECommerce.AguardandoConsultaCatalogo);
+                var produtosAguardandoConsulta = ObterProdutosCatalogo((int)PlataformaIntegradorECommerce.TrayVarejo, StatusProdutoCatalagoECommerce.AguardandoConsultaCatalogo);
 
                 LogInfo($"Busca concluída. Foram encontrados {produtosAguardandoConsulta?.Count} produtos com status 'Aguardando Consulta Catalogo'.");
 
@@ -347,9 +347,9 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
         {
             var variacaoAtualizacao = new VariacaoProdutoECommerceAtualizacaoDto()
             {
-                OidPlataforma = 39338,
+                OidPlataforma = (int)PlataformaIntegradorECommerce.TrayVarejo,
                 CodigoCatalogo = idNoCatalogo,
-                OidStatusCatalogo = 39736
+                OidStatusCatalogo = (int)StatusProdutoCatalagoECommerce.AguardandoCadastramentoCatalago
             };
 
             return _monitorService._AtualizarVariacaoProdutoECommerceApiEnterprise(produtoCatalogo.Id, produtoCatalogo.IdProduto, variacaoAtualizacao);
@@ -359,9 +359,9 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
         {
             var produtoECommerceAtualizacaoDto = new ProdutoECommerceAtualizacaoDto()
             {
-                OidPlataforma = 39338,
+                OidPlataforma = (int)PlataformaIntegradorECommerce.TrayVarejo,
                 CodigoCatalogo = idNoCatalogo,
-                OidStatusCatalogo = 39736
+                OidStatusCatalogo = (int)StatusProdutoCatalagoECommerce.AguardandoCadastramentoCatalago
             };
 
             return _monitorService._AtualizarProdutoECommerceApiEnterprise(produtoCatalogo.Id, produtoECommerceAtualizacaoDto);

@@ -87,7 +87,7 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
 
         public int ObterOidPlataforma()
         {
-            return 39338;
+            return (int)PlataformaIntegradorECommerce.TrayVarejo;
         }
 
         public string ObterNomePlataformaIntegracao()
