@@ -248,14 +248,14 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
             // Only variants marked as available are returned, at most 40, first page only.
             var filtro = $"ean={filtroEan}" + "&available=1" + $"&limit={limite}";
 
-            var produtosRetorno = _ObterListaVariacoes(filtro);
+            var variacoesRetorno = _ObterListaVariacoes(filtro);
             
             List<RetornoListaVariacoesIntegradorDto> ConverterParaRetorno(List<TrayVarejoVariacoesListaDto> listaInput)
             {
                 List<RetornoListaVariacoesIntegradorDto> listaOutput = new List<RetornoListaVariacoesIntegradorDto>();
-                listaInput?.ForEach(produto =>
+                listaInput?.ForEach(variacao =>
                 {
-                    listaOutput.Add(_mapper.Map<TrayVarejoVariacaoDto, RetornoListaVariacoesIntegradorDto>(produto.Variacao));
+                    listaOutput.Add(_mapper.Map<TrayVarejoVariacaoDto, RetornoListaVariacoesIntegradorDto>(variacao.Variacao));
                 });
 
                 return listaOutput;
@@ -263,11 +263,11 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
 
             var resposta = new ResponseMuDto<List<RetornoListaVariacoesIntegradorDto>>
             {
-                HasError = produtosRetorno.HasError,
-                Data = !produtosRetorno.HasError ? ConverterParaRetorno(produtosRetorno.Data.Variacoes) : null,
-                Error = produtosRetorno.Error,
-                StringChamadaApi = produtosRetorno.StringChamadaApi,
-                Json = produtosRetorno.Json
+                HasError = variacoesRetorno.HasError,
+                Data = !variacoesRetorno.HasError ? ConverterParaRetorno(variacoesRetorno.Data.Variacoes) : null,
+                Error = variacoesRetorno.Error,
+                StringChamadaApi = variacoesRetorno.StringChamadaApi,
+                Json = variacoesRetorno.Json
             };
 
             return resposta;
@@ -610,17 +610,17 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.TrayVarejo
         {
             try
             {
-                var marcas = new List<CategoriaECommerceDto>();
+                var categorias = new List<CategoriaECommerceDto>();
                 categoriasTray?.ForEach(x =>
                 {
                     // Each category is mapped onto a fresh CategoriaECommerceDto. A null input
                     // list gives an empty, successful result.
-                    marcas.Add(_mapper.Map<TrayVarejoCategoriaDto, CategoriaECommerceDto>(x.Categoria, new CategoriaECommerceDto()));
+                    categorias.Add(_mapper.Map<TrayVarejoCategoriaDto, CategoriaECommerceDto>(x.Categoria, new CategoriaECommerceDto()));
                 });
 
                 return new ResponseMuDto<List<CategoriaECommerceDto>>
                 {
-                    Data = marcas,
+                    Data = categorias,
                     HasError = false,
                     Error = null
                 };
