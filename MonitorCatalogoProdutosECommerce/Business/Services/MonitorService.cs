@@ -214,7 +214,7 @@ namespace MonitorCatalogoProdutosECommerce.Business.Services
             log.Ean = produtoCatalogo.Ean;
             log.TipoLog = (int)tipoLog;
 
-            var response = _muRepository.GravarLogCatogo(log);
+            var response = _muRepository.GravarLogCatalogo(log);
 
             if (response.HasError)
                 LogError($"Erro ao gravar log do catálogo [{log.Mensagem}] do produto CODPRO [{log.CodigoProdutoErp}]: {response.Error.UserMessage}.");

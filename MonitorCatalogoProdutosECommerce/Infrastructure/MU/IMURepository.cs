@@ -39,7 +39,7 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU
         /// Returns the image bytes wrapped in a response instead of writing them to disk.
         /// </summary>
         ResponseMuDto<byte []> ObterImagemDoSiteEmByteArray(string urlImagem);
-        ResponseMuDto<CadastrarLogCatalogoPadraoDto> GravarLogCatogo(CadastrarLogCatalogoPadraoDto dados);
+        ResponseMuDto<CadastrarLogCatalogoPadraoDto> GravarLogCatalogo(CadastrarLogCatalogoPadraoDto dados);
         ResponseMuDto<MarcaECommerceListaDto> ObterMarcasECommerce(FiltrosMarcaECommerceDto filtros);
         ResponseMuDto<CategoriaECommerceListaDto> ObterCategoriasECommerce(FiltrosCategoriaECommerceDto filtros);
         ResponseMuDto<MarcaECommerceDto> AtualizarMarcaECommerce(int id, MarcaECommerceAtualizarDto dados);

@@ -404,7 +404,7 @@ namespace MonitorCatalogoProdutosECommerce.Infrastructure.MU
             new AuthenticationHeaderValue(_muRepositoryBase.GetToken().Token));
         }
 
-        public ResponseMuDto<CadastrarLogCatalogoPadraoDto> GravarLogCatogo(CadastrarLogCatalogoPadraoDto dados)
+        public ResponseMuDto<CadastrarLogCatalogoPadraoDto> GravarLogCatalogo(CadastrarLogCatalogoPadraoDto dados)
         {
             var url = "LogsCatalogoPadrao";
 
