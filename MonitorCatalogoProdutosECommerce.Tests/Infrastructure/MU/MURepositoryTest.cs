@@ -33,7 +33,7 @@ namespace MonitorCatalogoProdutosECommerce.Tests.Infrastructure.MU
             var response = _muRepository.ObterProdutoECommerce(2);
             Assert.True(response.Data.CodigoProdutoErp == "05653");
 
-            // The first argument is the product id and the second is the variant id; the same
+            // The first argument is the variant id and the second is the product id; the same
             // order is used for images.
             var response2 = _muRepository.ObterVariacaoProdutoECommerce(10, 7);
             Assert.True(response2.Data.CodigoProduto == "07255");
